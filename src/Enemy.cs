@@ -85,10 +85,10 @@ public class Enemy : MonoBehaviour {
             GameObject.Find( "Player" ).GetComponent<Player>().AddScore( _points );
         } else if ( other.tag == "Player" ) {
             Player p = other.GetComponent<Player>();
-            p.TakeDamage();
             // Contact with an invincible player leaves the enemy alive. Otherwise both take the
             // hit.
             if ( !p.invincible ) { Die(); }
+            p.TakeDamage();
         }
     }
 
