@@ -203,9 +203,11 @@ public class GameTests {
         Object.Instantiate( Field<GameObject>( enemy, "_powerup1" ), V( 0, -1 ), Quaternion.identity );
         Engine.Step( 60 );
         Assert.Empty( Named( "PlusFireRate" ) );
-        // Two lasers a shot, every 0.25 s.
-        Engine.Step( 35, KeyCode.J );
-        Assert.Equal( 6, Named( "Laser" ).Count );
+        // Two lasers a shot, every 0.25 s (15 frames).
+        Engine.Step( 14, KeyCode.J );
+        Assert.Equal( 2, Named( "Laser" ).Count );
+        Engine.Step( 3, KeyCode.J );
+        Assert.Equal( 4, Named( "Laser" ).Count );
     }
 
     [Fact]
