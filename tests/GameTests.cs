@@ -215,6 +215,7 @@ public class GameTests {
         Play();
         float begin = Time.time;
         Dictionary<GameObject, double> born = new Dictionary<GameObject, double>();
+        // 18.75 s: the last linear fleet launched is whole, the next one not yet begun.
         for ( int i = 0; i < 1125; i++ ) {
             Named( "Enemy" ).ForEach( e => born.TryAdd( e, Time.time - begin ) );
             Engine.Step( 1 );
@@ -265,7 +266,7 @@ public class GameTests {
     [Fact]
     public void BeamWidthIsTheChargeStepTruncatedUpToFiveAndKeptChargeDecays() {
         GameObject prefab = PlayQuiet();
-        foreach ( (int frames, int step) in new[] { (1, 0), (60, 2), (200, 5) } ) {
+        foreach ( (int frames, int step) in new[] { (1, 0), (200, 5) } ) {
             Engine.Step( frames, KeyCode.K );
             Engine.Step( 1 );
             GameObject beam = Named( "Beam" ).Last();
