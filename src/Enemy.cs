@@ -82,7 +82,8 @@ public class Enemy : MonoBehaviour {
             Destroy( other.gameObject );    // laser destroyed
             Die();
             // Finds the player by object name, so the player object must be called "Player".
-            GameObject.Find( "Player" ).GetComponent<Player>().AddScore( _points );
+            // After game over it is gone and the points go nowhere.
+            GameObject.Find( "Player" )?.GetComponent<Player>().AddScore( _points );
         } else if ( other.tag == "Player" ) {
             Player p = other.GetComponent<Player>();
             // Contact with an invincible player leaves the enemy alive. Otherwise both take the

@@ -13,6 +13,10 @@ public class Powerup : MonoBehaviour {
     // Update is called once per frame
     void Update() {
         transform.Translate( Vector3.down * _speed * Time.deltaTime );
+        // A missed power-up is removed at -5.3, the bottom exit line that enemies leave by.
+        if ( transform.position.y < -5.3 ) {
+            Destroy( gameObject );
+        }
     }
 
     private void OnTriggerEnter2D( Collider2D other ) {
