@@ -96,7 +96,7 @@ public class Enemy : MonoBehaviour {
     private void Die() {
         Destroy( gameObject );                                          // enemy destroyed
         Instantiate( _x, transform.position, Quaternion.identity ); // add explosion
-        // Drop odds: _powerup0 1 in 20; otherwise _powerup1 1 in 8, about 4.75% overall.
+        // Drop odds: _powerup0 1 in 20; otherwise _powerup1 1 in 8, about 11.9% overall.
         if ( Random.Range( 0, 20 ) == 0 ) {
             Instantiate( _powerup0, transform.position, Quaternion.identity );
         } else if ( Random.Range( 0, 8 ) == 1 ) {
